@@ -35,6 +35,8 @@ public class PlayerManager : MonoBehaviour
     void Awake()
     {
         _instance = this;
+        // Later scenes call _instance, so its object stays across scene loads.
+        DontDestroyOnLoad(gameObject);
 
         // On iOS files go under persistentDataPath; elsewhere they go under streamingAssetsPath.
         if (Application.platform == RuntimePlatform.IPhonePlayer)

@@ -61,8 +61,9 @@ public class FullSizeManger : MonoBehaviour
                 else if (a == 8 && allMermaids == false)
                 {
                     // On a single-mermaid reset, slot 9 has just been set to -1, so 8 is made
-                    // visible again.
+                    // visible again and 9 is hidden.
                     Mermaids[i].Images[a].color = new Color(1, 1, 1, 1);
+                    Mermaids[i].Images[a+1].color = new Color(1, 1, 1, 0);
                 }
                 // When nothing is chosen (Index -1), Default picks what to show: 0 hides the
                 // image, 1 loads the shared "(0)" sprite, and 2 loads the mermaid's own sprite,

@@ -111,7 +111,7 @@ public class JobTests
     [Fact]
     public void GalleryDrawsEachMermaidAndResetsOne()
     {
-        string dir = NewGame(Defaults, "-1.0,-1.0,-1.1,3.2,-1.2,-1.2,-1.2,-1.2,1.2,0.0,-1.0,-1.0,-1.0,-1.0,-1.2", Defaults);
+        string dir = NewGame(Defaults, "-1.0,-1.0,-1.1,3.2,-1.2,-1.2,-1.2,-1.2,1.2,0.1,-1.0,-1.0,-1.0,-1.0,-1.2", Defaults);
         Host.Launch(dir);
         Tap("Play");
         Assert.Equal(0, Find("Mermaid1 Layer 0").color.a);

@@ -102,7 +102,7 @@ public class PlayerManager : MonoBehaviour
 
         StreamReader sr = new StreamReader(playerStatsFilePath, Encoding.Default);
         // An empty file makes ReadLine return null here, which throws before the loop.
-        string[] Data = sr.ReadLine().Split(','); ;
+        string[] Data = sr.ReadLine().Split(',');
 
         while (Data != null)
         {
@@ -182,7 +182,7 @@ public class PlayerManager : MonoBehaviour
             }
 
             // Drops the trailing comma, so a set with no entries would throw here.
-            Data =   Data.Remove(Data.Length - 1);
+            Data = Data.Remove(Data.Length - 1);
             sw.WriteLine(Data);
         }
 
@@ -233,10 +233,10 @@ public class PlayerManager : MonoBehaviour
 
     public void LoadScene(int buildIndex, bool async)
     {
-             // Acts as a busy flag: while it is false every further load request is ignored, so a
-             // double tap cannot start two loads.
-             if (!BannerControl.CanShowBannerAd)
-        return;
+        // Acts as a busy flag: while it is false every further load request is ignored, so a
+        // double tap cannot start two loads.
+        if (!BannerControl.CanShowBannerAd)
+            return;
 
         BannerControl.CanShowBannerAd = false;
         BannerControl.HideBannerAd();
